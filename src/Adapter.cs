@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using braratroCoffeHouseInterface;
+using braratroWelveDexInterface;
 using Resto.Data;
 using Resto.Framework.Common;
 using Resto.Common.Extensions;
@@ -1375,7 +1375,7 @@ namespace bradaRen
           // Keys are role ids; each role gets at most one correction per department.
           foreach (var item in extDepartment.TimeCorrectionMap)
           {
-            department.AddTimeCorrections(new braratroCoffeHouseInterface.TimeCorrectionInfo
+            department.AddTimeCorrections(new braratroWelveDexInterface.TimeCorrectionInfo
             {
               RoleId = item.Key,
               From = (item.Value.From).GetValueOrFakeDefault().ToString("HH:mm:ss"),
@@ -1413,7 +1413,7 @@ namespace bradaRen
         if (department.timeCorrections != null && department.timeCorrections.Count > 0)
         {
           extDepartment.TimeCorrectionMap = new Dictionary<int, DateInterval>();
-          foreach (braratroCoffeHouseInterface.TimeCorrectionInfo tcInfo in department.timeCorrections)
+          foreach (braratroWelveDexInterface.TimeCorrectionInfo tcInfo in department.timeCorrections)
           {
             // Dictionary.Add throws if two corrections for the same department share a RoleId.
             extDepartment.TimeCorrectionMap.Add(tcInfo.RoleId,

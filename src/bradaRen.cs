@@ -161,9 +161,9 @@ namespace bradaRen
                         }
 
                         // сортировка блюд в заказе по идентификатору блюда
-                        if (sortMode != SaleSortMode.NO_SORT_MODE)
+                        if (sortMode != SaleSortMode.NOT_SORT)
                         {
-                            // In every sort mode except NO_SORT_MODE, dishes are ordered by dish
+                            // In every sort mode except NOT_SORT, dishes are ordered by dish
                             // id.
                             order.dish.Sort(
                                     delegate(Dish p1, Dish p2)
@@ -201,7 +201,7 @@ namespace bradaRen
                             order.payment.Add(payment);
                         }
 
-                        if (sortMode != SaleSortMode.NO_SORT_MODE)
+                        if (sortMode != SaleSortMode.NOT_SORT)
                         {
                             // Payments are ordered by payment type id, under the same rule as
                             // dishes.
@@ -257,7 +257,7 @@ namespace bradaRen
                         }
                     }
                     // сортировка налогов по ставке
-                    if (sortMode != SaleSortMode.NO_SORT_MODE)
+                    if (sortMode != SaleSortMode.NOT_SORT)
                     {
                         // Taxes are ordered by VAT rate.
                         order.taxes.Sort(
@@ -270,7 +270,7 @@ namespace bradaRen
                     braratroCashSession.order.Add(order);
 
                     //сортировка заказов в операционном дне по времени (или номеру заказа)
-                    if (sortMode != SaleSortMode.NO_SORT_MODE)
+                    if (sortMode != SaleSortMode.NOT_SORT)
                     {
                         // The order list is sorted again after every added order, so it is in
                         // final order once the last one is added. Any mode other than open time or
