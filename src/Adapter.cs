@@ -67,11 +67,10 @@ namespace bradaRen
         {
           name = fastMenuPage.Name
         };
-        // Cells are copied by index into fastMenuCell, which must already be large enough for
-        // Cells.Count entries.
+        // Cells are appended in index order, so each cell lands at its index in fastMenuCell.
         for (int cellIndex = 0; cellIndex < fastMenuPage.Cells.Count; ++cellIndex)
         {
-          newFastMenuPage.fastMenuCell[cellIndex] = fastMenuPage.Cells[cellIndex];
+          newFastMenuPage.fastMenuCell.Add(fastMenuPage.Cells[cellIndex]);
         }
         menu.fastMenuItemEnum.Add(newFastMenuPage);
       }

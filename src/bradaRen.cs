@@ -22,8 +22,8 @@ namespace bradaRen
 
         /// <summary>
         /// Each session is written as its own operational-day archive. A null list returns false
-        /// and an empty list returns true. Otherwise the result comes from the last session saved,
-        /// because each loop pass overwrites it.
+        /// and an empty list returns true. Otherwise every session is exported, and the result is
+        /// false when any of them was not saved.
         /// </summary>
         public static bool ExportOperationalDayWithOneSession([CanBeNull] iLoader externalLoader,
                                                        [CanBeNull] IList<ExternalCafeSession> sessions,
@@ -36,7 +36,8 @@ namespace bradaRen
             // рассматривается случай, когда одна сессия - один операционный день
             // поэтому архив с операционным днем будет формироваться "по сессионно"
             foreach (var session in sessions)
-                result = ExportOperationalDayWithOneSession(externalLoader, session, sortMode);
+                if (!ExportOperationalDayWithOneSession(externalLoader, session, sortMode))
+                    result = false;
 
             return result;
         }
@@ -523,8 +524,9 @@ namespace bradaRen
                                                                  bool isEmergency,
                                                                  int restaurantSectionId)
         {
-            // Unlike the other entry points, this one does not create a loader when none is given.
-            // The caller has to pass one.
+            // As in the other entry points, a loader is created when none is given.
+            if (externalLoader == null)
+                externalLoader = new iLoader();
             var sales = externalLoader.LoadFile<Sales>(businessDayNumber, pointOfSaleId, isEmergency);
             return ImportSalesFromKUT(sales, restaurantSectionId);
         }
@@ -533,6 +535,9 @@ namespace bradaRen
         private static List<ExternalCafeSession> ImportSalesFromKUT([CanBeNull] Sales sales,
                                                                     int restaurantSectionId)
         {
+            // No sales file for that day gives no sessions.
+            if (sales == null)
+                return null;
             var sessions = new List<ExternalCafeSession>();
         
             foreach (var s in sales.CashSessions)
