@@ -4,22 +4,29 @@ using System.Xml.Serialization;
 
 namespace braratroWelveDexInterface
 {
-    public class AnnouncementList
+    /// <summary>
+    /// A reference list of one outlet as the exchange files hold it.
+    /// </summary>
+    public class ReferenceList<T>
     {
         public DateTime ExportDate { get; set; }
         public int ImportType { get; set; }
         public string PointOfSaleId { get; set; }
-        public List<Announcement> ItemsInternal { get; set; }
+        public List<T> ItemsInternal { get; set; }
 
         [XmlIgnore]
-        public IEnumerable<Announcement> Items => ItemsInternal;
+        public IEnumerable<T> Items => ItemsInternal;
 
-        public void ItemsAddItem(Announcement item)
+        public void ItemsAddItem(T item)
         {
             if (ItemsInternal == null)
-                ItemsInternal = new List<Announcement>();
+                ItemsInternal = new List<T>();
             ItemsInternal.Add(item);
         }
+    }
+
+    public class AnnouncementList : ReferenceList<Announcement>
+    {
     }
 
     public class Announcement
@@ -38,22 +45,8 @@ namespace braratroWelveDexInterface
         public List<string> UsersInternal { get; set; }
     }
 
-    public class IncentivePrograms
+    public class IncentivePrograms : ReferenceList<IncentiveProgram>
     {
-        public DateTime ExportDate { get; set; }
-        public int ImportType { get; set; }
-        public string PointOfSaleId { get; set; }
-        public List<IncentiveProgram> ItemsInternal { get; set; }
-
-        [XmlIgnore]
-        public IEnumerable<IncentiveProgram> Items => ItemsInternal;
-
-        public void ItemsAddItem(IncentiveProgram item)
-        {
-            if (ItemsInternal == null)
-                ItemsInternal = new List<IncentiveProgram>();
-            ItemsInternal.Add(item);
-        }
     }
 
     /// <summary>
