@@ -261,7 +261,7 @@ namespace bradaRen
                     if (sortMode != SaleSortMode.NOT_SORT)
                     {
                         // Taxes are ordered by VAT rate.
-                        order.taxes.Sort(
+                        order.taxes?.Sort(
                                 delegate(TaxInfo p1, TaxInfo p2)
                                 {
                                     return p1.vat.CompareTo(p2.vat);

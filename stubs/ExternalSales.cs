@@ -52,7 +52,7 @@ namespace Resto.Data
         public UserFIOBIdentifier Waiter { get; set; }
         public List<ExternalOrderItem> Items { get; } = new List<ExternalOrderItem>();
         public List<ExternalOrderPayment> Payments { get; } = new List<ExternalOrderPayment>();
-        public Dictionary<decimal, decimal> FiscalNdsSum { get; } = new Dictionary<decimal, decimal>();
+        public Dictionary<decimal, decimal> FiscalNdsSum { get; set; } = new Dictionary<decimal, decimal>();
         public Dictionary<decimal, decimal> FiscalNdsNet { get; } = new Dictionary<decimal, decimal>();
         public List<ExternalOrderSumCorrection> OrderCorrections { get; set; } = new List<ExternalOrderSumCorrection>();
     }

@@ -77,6 +77,12 @@ namespace bradaRen.Tests
             Assert.Equal("777", Assert.Single(order.discounts).cardNumber);
             Assert.Equal(1000, Assert.Single(cashSession.payIn).sum);
             Assert.Equal(500, Assert.Single(cashSession.payOut).sum);
+
+            // An order without fiscal tax sums is exported without taxes in a sorting mode.
+            var noTaxes = NewSession("e1", 4);
+            noTaxes.Orders[0].FiscalNdsSum = null;
+            Assert.True(bradaRen.ExportOperationalDayWithOneSession(null, noTaxes, SaleSortMode.SORT_NUMBER));
+            Assert.Empty(iLoader.LoadFile<Sales>(Path.Combine(ExportFolder(), "SALES_e1_4.xml")).cashSession[0].order[1].taxes);
         }
 
         [Fact]
