@@ -424,20 +424,20 @@ namespace bradaRen
       if (menu.paymentTypeEnum != null)
       {
         extMenu.PaymentTypes.Clear();
-        foreach (PaymentType paymentTypeSlave in menu.paymentTypeEnum)
+        foreach (PaymentType paymentType in menu.paymentTypeEnum)
         {
           ExternalPaymentType newPaymentType = new ExternalPaymentType
           {
-            Id = paymentTypeSlave.TypeId,
-            Name = paymentTypeSlave.name,
-            PaymentTypeGroup = paymentTypeSlave.paymentTypeGroup,
-            EmployeeAuthorization = paymentTypeSlave.employeeAuthorization,
-            Nominal = paymentTypeSlave.voucherNominal,
-            IsFiscal = paymentTypeSlave.isFiscal,
-            SetExactPrice = paymentTypeSlave.setExactPrice,
-            ProductsAndGroups = paymentTypeSlave.productsAndGroups != null ? paymentTypeSlave.productsAndGroups.Select(i => i.ToString()).ToList() : null,
-            CompatibleCategories = paymentTypeSlave.compatibleCategories,
-            Combinable = paymentTypeSlave.combinable
+            Id = paymentType.TypeId,
+            Name = paymentType.name,
+            PaymentTypeGroup = paymentType.paymentTypeGroup,
+            EmployeeAuthorization = paymentType.employeeAuthorization,
+            Nominal = paymentType.voucherNominal,
+            IsFiscal = paymentType.isFiscal,
+            SetExactPrice = paymentType.setExactPrice,
+            ProductsAndGroups = paymentType.productsAndGroups != null ? paymentType.productsAndGroups.Select(i => i.ToString()).ToList() : null,
+            CompatibleCategories = paymentType.compatibleCategories,
+            Combinable = paymentType.combinable
           };
           extMenu.PaymentTypes.Add(newPaymentType);
         }
@@ -446,9 +446,9 @@ namespace bradaRen
       if (menu.removalTypeEnum != null)
       {
         extMenu.RemovalTypes.Clear();
-        foreach (RemovalType removalTypeSlave in menu.removalTypeEnum)
+        foreach (RemovalType removalType in menu.removalTypeEnum)
         {
-          ExternalRemovalType newRemovalType = new ExternalRemovalType(removalTypeSlave.removalTypeId, removalTypeSlave.name, removalTypeSlave.IsWriteOff, removalTypeSlave.Type);
+          ExternalRemovalType newRemovalType = new ExternalRemovalType(removalType.removalTypeId, removalType.name, removalType.IsWriteOff, removalType.Type);
           extMenu.RemovalTypes.Add(newRemovalType);
         }
       }
@@ -456,14 +456,14 @@ namespace bradaRen
       if (menu.productCategoryEnum != null)
       {
         extMenu.ProductCategories.Clear();
-        foreach (ProductCategory productCategorySlave in menu.productCategoryEnum)
+        foreach (ProductCategory productCategory in menu.productCategoryEnum)
         {
           ExternalProductCategory newProductCategory = new ExternalProductCategory
           {
-            Id = productCategorySlave.productCategoryId,
-            Name = productCategorySlave.name,
-            Deleted = productCategorySlave.deleted,
-            ExternalMappingId = productCategorySlave.ExternalMappingId
+            Id = productCategory.productCategoryId,
+            Name = productCategory.name,
+            Deleted = productCategory.deleted,
+            ExternalMappingId = productCategory.ExternalMappingId
           };
           extMenu.ProductCategories.Add(newProductCategory);
         }
@@ -472,10 +472,10 @@ namespace bradaRen
       if (menu.paymentDiscountConstraints != null)
       {
         extMenu.PaymentDiscountConstraints.Clear();
-        foreach (PaymentTypeDiscountConstraint paymentTypeDiscountConstraintSlave in menu.paymentDiscountConstraints)
+        foreach (PaymentTypeDiscountConstraint paymentDiscountConstraint in menu.paymentDiscountConstraints)
         {
           ExternalPaymentTypeDiscountConstraint newPaymentTypeDiscountConstraint =
-            new ExternalPaymentTypeDiscountConstraint(paymentTypeDiscountConstraintSlave.paymentTypeId, paymentTypeDiscountConstraintSlave.discountId, paymentTypeDiscountConstraintSlave.unbound);
+            new ExternalPaymentTypeDiscountConstraint(paymentDiscountConstraint.paymentTypeId, paymentDiscountConstraint.discountId, paymentDiscountConstraint.unbound);
           extMenu.PaymentDiscountConstraints.Add(newPaymentTypeDiscountConstraint);
         }
       }
@@ -967,10 +967,10 @@ namespace bradaRen
         // RevenueNames must not be null when a compensation map is present, or this loop throws.
         foreach (KeyValuePair<decimal, string> item in program.RevenueNames)
         {
-          RevenueCompensationItem item2;
-          if (items.TryGetValue(item.Key, out item2))
+          RevenueCompensationItem compensationItem;
+          if (items.TryGetValue(item.Key, out compensationItem))
           {
-            item2.Name = item.Value;
+            compensationItem.Name = item.Value;
           }
         }
 

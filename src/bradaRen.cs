@@ -423,9 +423,9 @@ namespace bradaRen
                                                                       Dictionary<string, Dictionary<string, EmployeeAttendancesInfo>> attendancesByIds)
         {
             // A null outlet id is grouped under "", while the sheet itself keeps the null id.
-            var pointOfScaleId = extAttendance.PointOfSaleId ?? "";
+            var pointOfSaleId = extAttendance.PointOfSaleId ?? "";
 
-            if (!timeSheetsByPointOfSale.ContainsKey(pointOfScaleId))
+            if (!timeSheetsByPointOfSale.ContainsKey(pointOfSaleId))
             {
                 var timeSheet = new EmployeesTimeSheet
                     {
@@ -435,12 +435,12 @@ namespace bradaRen
                         employeeEnum = new List<EmployeeAttendancesInfo>()
                     };
 
-                timeSheetsByPointOfSale.Add(pointOfScaleId, timeSheet);
-                attendancesByIds.Add(pointOfScaleId, new Dictionary<string, EmployeeAttendancesInfo>());
+                timeSheetsByPointOfSale.Add(pointOfSaleId, timeSheet);
+                attendancesByIds.Add(pointOfSaleId, new Dictionary<string, EmployeeAttendancesInfo>());
                 return timeSheet;
             }
 
-            return timeSheetsByPointOfSale[pointOfScaleId];
+            return timeSheetsByPointOfSale[pointOfSaleId];
         }
 
         public static bool ImportStaffFromZUP(DateTime date, string pointOfSaleId, bool isEmergency)
