@@ -612,9 +612,7 @@ namespace bradaRen
     /// </summary>
     private static DateTime SetMinutes(int minutes)
     {
-      DateTime result = DateTime.Now;
-      result = result.Date;
-      return result.AddMinutes(minutes);
+      return DateTime.Now.Date.AddMinutes(minutes);
     }
 
     public static ExternalDiscountInfo Convert(DiscountInfo info)
@@ -711,7 +709,7 @@ namespace bradaRen
               {
                 discVal = discount.categoryDiscountValues[i];
               }
-              extDiscount.DiscountByCategory.Add(((discount.productCategories[i])).ToString(), discVal);
+              extDiscount.DiscountByCategory.Add(discount.productCategories[i].ToString(), discVal);
             }
           }
           
@@ -1377,8 +1375,8 @@ namespace bradaRen
             department.AddTimeCorrections(new braratroWelveDexInterface.TimeCorrectionInfo
             {
               RoleId = item.Key,
-              From = (item.Value.From).GetValueOrFakeDefault().ToString("HH:mm:ss"),
-              To = (item.Value.To).GetValueOrFakeDefault().ToString("HH:mm:ss")
+              From = item.Value.From.GetValueOrFakeDefault().ToString("HH:mm:ss"),
+              To = item.Value.To.GetValueOrFakeDefault().ToString("HH:mm:ss")
             });
           }
         }
@@ -1469,7 +1467,7 @@ namespace bradaRen
           firstName = userId.FirstName,
           lastName = userId.LastName,
           middleName = userId.MiddleName,
-          birthday = userId.Birthday == null ? null : userId.Birthday.ToDateTime() as DateTime?,
+          birthday = userId.Birthday == null ? null : userId.Birthday.ToDateTime(),
           code = userId.Code
         };
     }

@@ -50,7 +50,7 @@ namespace bradaRen
                                                               [CanBeNull] ExternalCafeSession session,
                                                               SaleSortMode sortMode )
         {
-            if ((session == null))
+            if (session == null)
                 return false;
 
             // инфа об операционном дне берется из переданной сессии
@@ -71,8 +71,7 @@ namespace bradaRen
             {
                 sales.cashSession = new List<CashSession>();
             }
-            var r = FillCafeSession(session, sortMode);
-            sales.cashSession.Add(r);
+            sales.cashSession.Add(FillCafeSession(session, sortMode));
             // With no loader given, a new one is set up for export and used only for this call.
             if (externalLoader == null)
             {
@@ -218,9 +217,8 @@ namespace bradaRen
                     if (extOrder.FiscalNdsSum != null)
                     {
                         // The list is created with room for one entry per VAT rate.
-                        int elemCount = extOrder.FiscalNdsSum.Count;
                         if (order.taxes == null)
-                            order.taxes = new List<TaxInfo>(elemCount);
+                            order.taxes = new List<TaxInfo>(extOrder.FiscalNdsSum.Count);
 
                         foreach (var vatValue in extOrder.FiscalNdsSum)
                         {
@@ -380,8 +378,7 @@ namespace bradaRen
             // failed, and true when there were no employees.
             foreach (var sheet in timeSheetsByPointOfSale)
             {
-                var saveFileResult = externalLoader.SaveFile(sheet.Value.businessDayNumber, sheet.Key, sheet.Value, false);
-                if (!saveFileResult)
+                if (!externalLoader.SaveFile(sheet.Value.businessDayNumber, sheet.Key, sheet.Value, false))
                 {
                     success = false;
                 }
@@ -546,7 +543,7 @@ namespace bradaRen
                                                       s.CashSessionId,
                                                       s.CashRegisterSessionDateTimeOpen,
                                                       s.CashRegisterSessionDateTimeClose > XMLHelper.nullDate
-                                                          ? (DateTime?)s.CashRegisterSessionDateTimeClose
+                                                          ? s.CashRegisterSessionDateTimeClose
                                                           : sales.BusinessDateTimeClose,
                                                       s.CashierIdSessionOpen,
                                                       s.CashierIdSessionClose,
@@ -600,7 +597,7 @@ namespace bradaRen
                         // When only the tax sum is present, the net amount is derived from the
                         // discounted sum. For example, 118 - 18 gives a net of 100.
                         if (itm.NdsSum != null && itm.NdsNet == null)
-                            itm.NdsNet = (itm.SumWithDiscount.GetValueOrFakeDefault() - itm.NdsSum.GetValueOrFakeDefault());
+                            itm.NdsNet = itm.SumWithDiscount.GetValueOrFakeDefault() - itm.NdsSum.GetValueOrFakeDefault();
                         order.Items.Add(itm);
                     }
                     foreach (Payment p in o.Payments)
@@ -615,7 +612,7 @@ namespace bradaRen
                             CounterpartId = p.PaymentInfo?.CounterpartId,
                             Counterpart = p.PaymentInfo != null ? Adapter.Convert(p.PaymentInfo.Counterpart) : null,
                             Nominal = p.PaymentInfo?.voucherNominal,
-                            VouchersNum = p.PaymentInfo == null ? (int?) null : Convert.ToInt32((object)p.PaymentInfo.voucherAmount)
+                            VouchersNum = p.PaymentInfo == null ? (int?) null : Convert.ToInt32(p.PaymentInfo.voucherAmount)
                         };
                         order.Payments.Add(payment);
                     }
