@@ -91,7 +91,7 @@ namespace bradaRen.Tests
         }
 
         [Fact]
-        public void Job1_ExternalMenuBecomesMenuWithEachPart()
+        public void ExternalMenuBecomesMenuWithEachPart()
         {
             var menu = Adapter.Convert(SampleMenu(), SORT_DEFAULT);
 
@@ -113,7 +113,7 @@ namespace bradaRen.Tests
         }
 
         [Fact]
-        public void Job2_MenuConvertsBackToSameExternalMenu()
+        public void MenuConvertsBackToSameExternalMenu()
         {
             var ext = SampleMenu();
 
@@ -131,7 +131,7 @@ namespace bradaRen.Tests
         };
 
         [Fact]
-        public void Job3_AnnouncementsConvertBothWaysWithPointOfSale()
+        public void AnnouncementsConvertBothWaysWithPointOfSale()
         {
             var named = Announcement("a1", ["dep1", "dep2"]);
             var unnamed = Announcement("a2", null);
@@ -144,7 +144,7 @@ namespace bradaRen.Tests
         }
 
         [Fact]
-        public void Job4_IncentiveProgramsConvertBothWaysWithCompensationMaps()
+        public void IncentiveProgramsConvertBothWaysWithCompensationMaps()
         {
             var program = new ExternalIncentiveProgram
             {
@@ -171,7 +171,7 @@ namespace bradaRen.Tests
         }
 
         [Fact]
-        public void Job5_ExternalStaffBecomesStaff()
+        public void ExternalStaffBecomesStaff()
         {
             var staff = Adapter.Convert(SampleStaff(), new DateTime(2026, 12, 13), SORT_DEFAULT);
 
@@ -184,7 +184,7 @@ namespace bradaRen.Tests
         }
 
         [Fact]
-        public void Job6_StaffConvertsBackToSameExternalStaff()
+        public void StaffConvertsBackToSameExternalStaff()
         {
             var staff = Adapter.Convert(SampleStaff(), new DateTime(2026, 12, 13), SORT_DEFAULT);
 
